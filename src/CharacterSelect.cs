@@ -311,7 +311,8 @@ public class CharacterSelect : MonoBehaviour
         float timer = 0.0f;
 
         Vector2 startPos = playerLocator.GetComponent<RectTransform>().anchoredPosition;
-        float finalXPos = Mathf.Round(playerLocator.GetComponent<RectTransform>().anchoredPosition.x / intervals);
+        // Halves round up, so a layout sitting exactly on an even count's half slot keeps its slot.
+        float finalXPos = Mathf.Floor(playerLocator.GetComponent<RectTransform>().anchoredPosition.x / intervals + 0.5f);
         finalXPos *= intervals;
         float val = Mathf.Abs(startPos.x) / playerLocator.spacing;
         // Fraction of a spacing the layout sits past a whole slot, scaled to half a spacing; for

@@ -30,7 +30,7 @@ public class CustomSlider : MonoBehaviour
     private IEnumerator LerpFillInTime(float startVal, float endVal, float time)
     {
         lerpTimer = 0.0f;
-        // Stops before reaching endVal, so the final fill can be short of endVal.
+        // The last step lands exactly on endVal.
         while (lerpTimer < time)
         {
             float t = lerpTimer / time;
@@ -38,6 +38,7 @@ public class CustomSlider : MonoBehaviour
             lerpTimer += Time.deltaTime;
             yield return null;
         }
+        fill.fillAmount = endVal;
     }
 
     private IEnumerator LerpFillBySpeed(float startVal, float endVal, float speed)

@@ -12,7 +12,7 @@ using UnityEngine.SocialPlatforms;
 
 public enum GameStates
 {
-	MAIN_MENU, FROG_ANIM, SOR, EOR, CHARSELECT, QUIT
+	MAIN_MENU, FROG_ANIM, SOR, EOR, CHARSELECT, QUIT, PLAYING
 }
 
 public class GameController : MonoBehaviour

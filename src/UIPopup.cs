@@ -17,6 +17,10 @@ public class UIPopup : MonoBehaviour
     private static UIPopup instance = null;
     public GameObject panel;
     public Text Description;
+    /// <summary>
+    /// Coin reward shown beside the description; only the coin-rewarded popup shows it.
+    /// </summary>
+    public Text CoinText;
 
     void Awake()
     {
@@ -44,6 +48,7 @@ public class UIPopup : MonoBehaviour
     public static void DisplayTextSingleButton(string description, string buttonText = "Okay", System.Action buttonCallback = null)
     {
         instance.Description.text = description;
+        instance.CoinText.gameObject.SetActive(false);
         instance.okayText.text = buttonText;
         // Clears every button so callbacks from an earlier popup cannot fire. There is one shared
         // panel, so a new popup overwrites the current one.
@@ -65,6 +70,9 @@ public class UIPopup : MonoBehaviour
 
     public static void DisplayCoinRewardedTextOptions(string description, string coinText, string leftButtonText = "Yes", string rightButtonText = "No", System.Action leftButtonCallback = null, System.Action rightButtonCallback = null)
     {
+        DisplayTextOptions(description, leftButtonCallback, rightButtonCallback, leftButtonText, rightButtonText);
+        instance.CoinText.text = coinText;
+        instance.CoinText.gameObject.SetActive(true);
     }
 
     public static void Close()
@@ -74,12 +82,13 @@ public class UIPopup : MonoBehaviour
 
     public static void DisplayTextOptions(string description, string leftButtonText, string rightButtonText)
     {
-        DisplayTextOptions(description, null, null, "Yes", "No");
+        DisplayTextOptions(description, null, null, leftButtonText, rightButtonText);
     }
 
     public static void DisplayTextOptions(string description, System.Action leftButtonCallback = null, System.Action rightButtonCallback = null, string leftButtonText = "Yes", string rightButtonText = "No")
     {
         instance.Description.text = description;
+        instance.CoinText.gameObject.SetActive(false);
         instance.leftText.text = leftButtonText;
         // Only the two option buttons are rewired. The Okay button's listeners are left alone and
         // it is just hidden.

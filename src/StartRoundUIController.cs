@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The start-of-round screen.
+/// </summary>
+public class StartRoundUIController : MonoBehaviour
+{
+    public GameObject fppTimer;
+}
