@@ -234,6 +234,8 @@ public class CharacterSelect : MonoBehaviour
                     if (skinInfo[i].rarity == RarityLevel.NON_UNLOCKABLE)
                     {
                         cost.text = "Challenge Mode!";
+                        // A "Locked" pair before this one left the button switched off.
+                        costButton.interactable = true;
                         cost.GetComponentInParent<Button>().onClick.RemoveAllListeners();
                         costButton.onClick.AddListener(() => {
                             UIHandler.instance.leaveCharacterSelect();
