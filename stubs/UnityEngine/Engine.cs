@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime, fixedTime;
+        public static float deltaTime, unscaledDeltaTime, time, unscaledTime;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
     }
@@ -94,7 +94,6 @@ namespace UnityEngine
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 
     public class WaitForEndOfFrame { }
-    public class WaitForSeconds { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
     public class WaitForSecondsRealtime { internal float seconds; public WaitForSecondsRealtime(float s) { seconds = s; } }
 
     public class Camera : Behaviour

@@ -52,7 +52,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
     }
@@ -88,8 +87,8 @@ namespace UnityEngine
                 }
                 else if (entered)
                 {
-                    Tell(pair.Item1, "OnCollisionEnter2D", new Collision2D { collider = pair.Item2, otherCollider = pair.Item1 });
-                    Tell(pair.Item2, "OnCollisionEnter2D", new Collision2D { collider = pair.Item1, otherCollider = pair.Item2 });
+                    Tell(pair.Item1, "OnCollisionEnter2D", new Collision2D { collider = pair.Item2 });
+                    Tell(pair.Item2, "OnCollisionEnter2D", new Collision2D { collider = pair.Item1 });
                 }
             }
         }
