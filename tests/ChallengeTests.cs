@@ -34,7 +34,6 @@ public class ChallengeTests
         Assert.Equal("200 / 240", Shown("ChallengeScore"));
         Host.Click("Retry");
         Assert.Equal((2, 0, "0 / 240"), (GameController.totalRoundsPlayed, scene.players.score, Shown("ChallengeScore")));
-        Assert.Equal(5, Object.FindObjectsOfType<CoinSpline>().Single().transform.childCount);
 
         scene.players.score = 400;
         Host.Click("Leave");

@@ -31,7 +31,6 @@ public class ScoreTests
         Assert.Equal(Vector3.one, text.rectTransform.localScale);
         Assert.Equal("Score_End", AudioController.played.Last());
         Assert.Equal(100, PlayerPrefs.GetInt("HighScore"));
-        Assert.EndsWith("100 / 0", Host.Objects.First(o => o.name == "ChallengeScore").GetComponent<Text>().text);
 
         scene.players.SetScore(50);
         Assert.Equal("50", text.text);

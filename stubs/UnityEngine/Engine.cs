@@ -82,7 +82,7 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Ground" };
+        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Ground", "Hazard" };
         public static int NameToLayer(string layerName) { return Array.IndexOf(layers, layerName); }
     }
 

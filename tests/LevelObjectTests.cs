@@ -1,0 +1,160 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelObjectTests
+{
+    static GroundScorer[] Platforms() { return Object.FindObjectsOfType<GroundScorer>(); }
+
+    [Fact]
+    public void PlatformsAreLaidEndToEndByScoreAndCleanedUpFarBehindTheCamera()
+    {
+        GameScene scene = GameScene.Start();
+        Host.Frame();
+        Assert.Equal((new Vector2(20, 0.5f), 10f), (GroundSpawner.instance.getTopRightPos(), Platforms()[0].xSize));
+        scene.players.score = 1500;
+        GroundSpawner.instance.SpawnGround();
+        Assert.Equal((1, new Vector2(30, 0.5f), groundType.FALLING), (GroundSpawner.instance.lastAddedKitIndex, GroundSpawner.instance.getTopRightPos(), Platforms().Last().myType));
+        GroundSpawner.instance.Reset();
+        Host.Frame();
+        Assert.Equal((3, new Vector2(20, 0.5f)), (Platforms().Length, GroundSpawner.instance.getTopRightPos()));
+        GameObject first = Platforms()[0].transform.parent.gameObject;
+        scene.mainCam.transform.position = new Vector3(45, 5, -10);
+        Host.Frame();
+        Assert.True(first == null);
+        Assert.Equal((3, new Vector2(30, 0.5f)), (Platforms().Length, GroundSpawner.instance.getTopRightPos()));
+    }
+
+    [Fact]
+    public void LandedFallingPlatformShakesThenSinksAndTippingOneWobblesThenDrops()
+    {
+        GameScene scene = GameScene.Start();
+        scene.players.score = 1500;
+        GroundSpawner.instance.SpawnGround();
+        GroundSpawner.instance.SpawnGround();
+        scene.players.score = 2500;
+        GroundSpawner.instance.SpawnGround();
+        Host.Frame();
+        GroundScorer falling = Platforms()[3], idle = Platforms()[4], tipping = Platforms()[5];
+        Vector3 start = falling.transform.position, idleStart = idle.transform.position;
+        scene.player1.transform.position = start + Vector3.up;
+        scene.player2.transform.position = tipping.transform.position + Vector3.up;
+        Host.Run(0.5f);
+        Assert.InRange(falling.transform.position.x - start.x, -0.201f, 0.201f);
+        Assert.NotEqual(start.x, falling.transform.position.x);
+        Assert.Equal(start.y, falling.transform.position.y);
+        float wobble = tipping.transform.rotation.eulerAngles.z;
+        Assert.True(wobble <= 1.001f || wobble >= 358.999f);
+        Host.Run(1f);
+        Assert.InRange(start.y - falling.transform.position.y, 0.4f, 0.6f);
+        Assert.Equal((Vector2)falling.transform.position, falling.GetComponent<Rigidbody2D>().position);
+        Assert.Equal(idleStart, idle.transform.position);
+        Assert.Equal((null, LayerMask.NameToLayer("Ground"), false), (tipping.transform.parent, tipping.gameObject.layer, tipping.GetComponent<Rigidbody2D>().isKinematic));
+        Assert.Equal(0, GroundSpawner.instance.transform.GetChild(5).gameObject.layer);
+    }
+
+    [Fact]
+    public void CrocodileOpensAndClosesButHoldsAndBobsWhileAPlayerTouchesIt()
+    {
+        GameScene scene = GameScene.Start();
+        GameObject croc = Host.Find("Crocodile");
+        Animator jaws = croc.GetComponentInChildren<Animator>();
+        Host.Run(2.1f);
+        Assert.Equal(("Open", LayerMask.NameToLayer("Hazard")), (jaws.state, croc.layer));
+        Host.Run(1f);
+        Assert.Equal(("Close", LayerMask.NameToLayer("Ground")), (jaws.state, croc.layer));
+        scene.player1.transform.position = croc.transform.position;
+        Host.Run(3f);
+        Assert.Equal(("Close", 0.5f, -0.5f), (jaws.state, jaws.transform.position.y, croc.GetComponent<BoxCollider2D>().offset.y));
+        croc.SetActive(false);
+        croc.SetActive(true);
+        Assert.Equal(0f, jaws.transform.position.y);
+    }
+
+    [Fact]
+    public void TimerFiresOnTheCrossingStepThenLoopsOrWaitsForReset()
+    {
+        int fired = 0;
+        Timer loop = new Timer(1f, Timer.TimerType.Loop, () => fired++);
+        Assert.Equal((false, true, 1, false, true), (loop.Update(0.5f), loop.Update(0.75f), fired, loop.Update(0.75f), loop.Update(0.25f)));
+        Timer once = new Timer(1f, Timer.TimerType.ManualReset);
+        Assert.Equal((true, false), (once.Update(1f), once.Update(5f)));
+        once.Reset();
+        Assert.True(once.Update(1f));
+        Timer auto = GameScene.SerializedTimer(1f, Timer.TimerType.ManualReset, Timer.StartType.AutomaticStart);
+        Timer manual = GameScene.SerializedTimer(1f, Timer.TimerType.ManualReset, Timer.StartType.ManualStart);
+        Assert.Equal((false, true, false), (auto.Update(0.5f), auto.Update(0.5f), manual.Update(5f)));
+        manual.Reset();
+        Assert.True(manual.Update(1f));
+    }
+
+    [Fact]
+    public void CrystalTripsOnceAndFalls()
+    {
+        GameScene scene = GameScene.Start();
+        CrystalNotifier trip = Host.Find("CrystalTrip").GetComponent<CrystalNotifier>();
+        FallingCrystal crystal = Host.Find("Crystal").GetComponent<FallingCrystal>();
+        Host.Run(0.2f);
+        Assert.Equal(11f, crystal.transform.position.y);
+        scene.player1.transform.position = trip.transform.position;
+        Host.Run(0.2f);
+        Assert.True(!trip.enabled && crystal.enabled && crystal.transform.position.y < 11f);
+        crystal.enabled = false;
+        scene.player1.transform.position = Vector3.zero;
+        Host.Frame();
+        scene.player1.transform.position = trip.transform.position;
+        Host.Frame();
+        Assert.False(crystal.enabled);
+    }
+
+    [Fact]
+    public void TrainSceneryScrollsAndWrapsInItsRangeWithItsSoundsOnce()
+    {
+        GameScene scene = GameScene.Start();
+        TrainParallax train = Host.Find("Train").GetComponent<TrainParallax>();
+        List<Transform> buildings = train.sets[0].transforms;
+        scene.mainCam.transform.position = new Vector3(1011, 5, -10);
+        Host.Frame();
+        Assert.Equal((999.95f, 0.1f), (buildings[0].position.x, SkyBoxTile.parallaxSpeed));
+        Assert.True(AudioController.played.Contains("SFX_Train_Starting") && AudioController.IsPlaying("SFX_Train_Running_Lp"));
+        scene.mainCam.transform.position = new Vector3(1029, 5, -10);
+        Host.Run(0.1f);
+        Assert.Equal(new[] { 1007.2f, 999.2f, 1003.2f }, buildings.Select(b => (float)System.Math.Round(b.position.x, 2)));
+        Assert.True(AudioController.played.Contains("SFX_Train_Stopping") && !AudioController.IsPlaying("SFX_Train_Running_Lp"));
+        AudioController.played.Clear();
+        scene.mainCam.transform.position = new Vector3(1011, 5, -10);
+        Host.Run(0.1f);
+        Assert.DoesNotContain(AudioController.played, s => s.StartsWith("SFX_Train"));
+        train.gameObject.SetActive(false);
+        train.gameObject.SetActive(true);
+        Assert.Equal(new[] { 1000f, 1004f, 1008f }, buildings.Select(b => b.position.x));
+        Application.isPlaying = false;
+        buildings.Reverse();
+        train.SendMessage("OnDrawGizmos");
+        Assert.Equal(new[] { 1000f, 1004f, 1008f }, buildings.Select(b => b.position.x));
+    }
+
+    [Fact]
+    public void WarningSignSitsAtTheRightEdgeAtItsHeight()
+    {
+        GameScene scene = GameScene.Start();
+        scene.gameUI_.SetWarningPos(0.25f);
+        scene.gameUI_.ToggleWarning(true);
+        Assert.Equal((new Vector2(1, 0.25f), new Vector2(1, 0.25f), true), (scene.gameUI_.warning.anchorMin, scene.gameUI_.warning.anchorMax, scene.gameUI_.warning.gameObject.activeSelf));
+        scene.gameUI_.ToggleWarning(false);
+        Assert.False(scene.gameUI_.warning.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MenuButtonResetsTheCheckpointAndSaves()
+    {
+        string path = Path.GetTempFileName();
+        GameScene.Start(path);
+        PlayerPrefs.SetInt("CheckPoint", 4);
+        Assert.True(Host.Click("ResetCheckpoints"));
+        Assert.Contains("CheckPoint\t0", File.ReadAllLines(path));
+        File.Delete(path);
+    }
+}
