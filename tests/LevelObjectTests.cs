@@ -37,7 +37,8 @@ public class LevelObjectTests
         scene.players.score = 2500;
         GroundSpawner.instance.SpawnGround();
         Host.Frame();
-        GroundScorer falling = Platforms()[3], idle = Platforms()[4], tipping = Platforms()[5];
+        GroundScorer[] all = Platforms();
+        GroundScorer falling = all[3], idle = all[4], tipping = all[5];
         Vector3 start = falling.transform.position, idleStart = idle.transform.position;
         scene.player1.transform.position = start + Vector3.up;
         scene.player2.transform.position = tipping.transform.position + Vector3.up;
