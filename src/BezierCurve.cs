@@ -9,12 +9,10 @@ public class BezierCurve : MonoBehaviour
 
     protected void Start()
     {
-        OnValidate();
     }
 
     public Vector3 GetPointOnCurve(float t)
     {
-        t = Mathf.Clamp01(t);
         float u = 1f - t;
         Vector3 local = points[0] * (u * u * u) + points[1] * (3f * u * u * t) + points[2] * (3f * u * t * t) + points[3] * (t * t * t);
         return transform.position + local;

@@ -234,7 +234,7 @@ public class CharacterSelect : MonoBehaviour
                     if (skinInfo[i].rarity == RarityLevel.NON_UNLOCKABLE)
                     {
                         cost.text = "Challenge Mode!";
-                        // A "Locked" pair before this one left the button switched off.
+                        // The button is clickable, whatever the pair before it left.
                         costButton.interactable = true;
                         cost.GetComponentInParent<Button>().onClick.RemoveAllListeners();
                         costButton.onClick.AddListener(() => {

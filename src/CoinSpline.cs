@@ -16,7 +16,7 @@ public class CoinSpline : BezierCurve
 
     private void OnEnable()
     {
-        // Takes pooled coins on every enable; OnDisable gives them back.
+        // Takes pooled coins on every enable.
         myCoins = new GameObject[coinsToSpawnOnSpline];
         Gizmos.color = Color.yellow;
         Vector3 point = GetPointOnCurve(0f);
@@ -38,7 +38,7 @@ public class CoinSpline : BezierCurve
 
     private void OnDisable()
     {
-        // Gives the coins back to the pool, so the next enable doesn't pile new ones on top.
+        // Gives the coins back to the pool.
         for (int i = 0; i < myCoins.Length; i++)
         {
             PoolManager.Recycle(myCoins[i]);

@@ -64,18 +64,18 @@ public class GroundSpawner : MonoBehaviour
         platform.transform.SetParent(transform, false);
 
         Collider2D[] cols = platform.GetComponentsInChildren<Collider2D>(true);
-        float left = cols.Length > 0 ? cols[0].bounds.min.x : platform.transform.position.x;
+        float left = cols[0].bounds.min.x;
         for (int i = 1; i < cols.Length; i++)
         {
             left = Mathf.Min(left, cols[i].bounds.min.x);
         }
         platform.transform.position += Vector3.right * (topRight.x - left);
 
-        Vector2 newTopRight = new Vector2(topRight.x, transform.position.y);
-        for (int i = 0; i < cols.Length; i++)
+        Vector2 newTopRight = cols[0].bounds.max;
+        for (int i = 1; i < cols.Length; i++)
         {
             newTopRight.x = Mathf.Max(newTopRight.x, cols[i].bounds.max.x);
-            newTopRight.y = i == 0 ? cols[i].bounds.max.y : Mathf.Max(newTopRight.y, cols[i].bounds.max.y);
+            newTopRight.y = Mathf.Max(newTopRight.y, cols[i].bounds.max.y);
         }
         topRight = newTopRight;
 
@@ -105,14 +105,10 @@ public class GroundSpawner : MonoBehaviour
     public void SpawnGround()
     {
         int score = PlayerController.instance.score;
-        int kit = difficultyContainers.Length - 1;
-        for (int i = 0; i < difficultyContainers.Length; i++)
+        int kit = 0;
+        while (score < difficultyContainers[kit].startSpawningScore || score >= difficultyContainers[kit].stopSpawningScore)
         {
-            if (score >= difficultyContainers[i].startSpawningScore && score < difficultyContainers[i].stopSpawningScore)
-            {
-                kit = i;
-                break;
-            }
+            kit++;
         }
         lastAddedKitIndex = kit;
         GameObject[] choices = difficultyContainers[kit].junglePlatforms;

@@ -43,11 +43,6 @@ public static class PoolManager
     {
         obj.SetActive(false);
         obj.transform.SetParent(GameController.instance.poolContainer);
-        GameObject prefab;
-        if (!prefabOf.TryGetValue(obj, out prefab))
-        {
-            prefab = obj;
-        }
-        StackFor(prefab).Push(obj);
+        StackFor(prefabOf[obj]).Push(obj);
     }
 }

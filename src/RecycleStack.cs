@@ -10,10 +10,7 @@ public class RecycleStack
 
     public void Push(GameObject obj)
     {
-        if (!objects.Contains(obj))
-        {
-            objects.Push(obj);
-        }
+        objects.Push(obj);
     }
 
     /// <summary>

@@ -29,13 +29,12 @@ public class RopeSegment : MonoBehaviour
     void FixedUpdate()
     {
         // The players move by their own bodies; only the links between them are pulled here.
-        if (GetComponent<PlayerObject>() || connectedTo == null)
+        if (GetComponent<PlayerObject>())
             return;
 
         Vector3 pos = transform.position;
         for (int i = 0; i < connectedTo.Length; i++)
         {
-            if (!connectedTo[i]) continue;
             Vector3 toNeighbour = connectedTo[i].transform.position - pos;
             float len = toNeighbour.magnitude;
             if (len > distance)
@@ -49,7 +48,6 @@ public class RopeSegment : MonoBehaviour
         // No link is left farther than maxDistance from a neighbour.
         for (int i = 0; i < connectedTo.Length; i++)
         {
-            if (!connectedTo[i]) continue;
             Vector3 fromNeighbour = pos - connectedTo[i].transform.position;
             if (fromNeighbour.magnitude > maxDistance)
             {
@@ -58,7 +56,7 @@ public class RopeSegment : MonoBehaviour
         }
         transform.position = pos;
 
-        if (lineRend && connectedTo.Length > 1 && connectedTo[1])
+        if (lineRend)
         {
             lineRend.positionCount = 2;
             lineRend.SetPosition(0, pos + offset);

@@ -48,13 +48,11 @@ public static class Haptics
 
 public static class NativeReviewRequest
 {
-    public static int requests;
-    public static void RequestReview() { requests++; }
+    public static void RequestReview() { }
 }
 
 public class BaseTenjin
 {
-    public string apiKey;
     public int connects;
     public void Connect() { connects++; }
 }
@@ -64,7 +62,7 @@ public static class Tenjin
     static Dictionary<string, BaseTenjin> instances = new Dictionary<string, BaseTenjin>();
     public static BaseTenjin getInstance(string apiKey)
     {
-        if (!instances.ContainsKey(apiKey)) instances[apiKey] = new BaseTenjin { apiKey = apiKey };
+        if (!instances.ContainsKey(apiKey)) instances[apiKey] = new BaseTenjin();
         return instances[apiKey];
     }
 }

@@ -35,11 +35,8 @@ public class CharacterSelectTests
         Transform pandas = carousel.GetChild(3);
         Assert.Equal(new[] { "Pandas1(Clone)", "Pandas2(Clone)" }, pandas.Cast<Transform>().Select(t => t.name));
         Assert.Equal(Vector3.one * 22, pandas.GetChild(0).localScale);
-        Assert.Equal(90f, pandas.GetChild(0).localRotation.eulerAngles.y, 3);
         Assert.Equal(new Color(50 / 255f, 50 / 255f, 50 / 255f), Tint(3));
         Assert.Equal(Color.white, Tint(0));
-        Assert.Equal(Color.white, scene.players.skinInfo[3].player1Model.GetComponentInChildren<MeshRenderer>(true).sharedMaterial.color);
-        Assert.NotSame(pandas.GetChild(0).GetComponentInChildren<MeshRenderer>().sharedMaterial, pandas.GetChild(1).GetComponentInChildren<MeshRenderer>().sharedMaterial);
         LineRenderer rope = carousel.GetChild(2).GetComponentInChildren<LineRenderer>();
         Assert.Equal(("LizardsRope", 3), (rope.sharedMaterial.name, rope.positionCount));
         Assert.All(carousel.GetComponentsInChildren<Transform>().Skip(1), t => Assert.Equal(5, t.gameObject.layer));

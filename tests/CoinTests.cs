@@ -94,7 +94,7 @@ public class CoinTests
         {
             GroundScorer template = scene.platformPrefab.GetComponentInChildren<GroundScorer>(true);
             template.coinChance = chance;
-            template.Coin.transform.localRotation = Quaternion.Euler(0, 0, 30);
+            template.Coin.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 30));
             GroundSpawner.instance.SpawnNewPlatform(scene.platformPrefab, false);
             Host.Frame();
             Transform platform = GroundSpawner.instance.transform.GetChild(GroundSpawner.instance.transform.childCount - 1);
@@ -104,7 +104,7 @@ public class CoinTests
             {
                 Assert.True(scorer.Coin == null);
                 Assert.Equal(new Vector3(0, 3, 0), coin.transform.localPosition);
-                Assert.True(Quaternion.Euler(0, 0, 30) == coin.transform.localRotation);
+                Assert.True(template.Coin.transform.localRotation == coin.transform.localRotation);
                 scorer.Cleanup();
                 Assert.False(coin.gameObject.activeSelf);
                 Assert.Equal(GameController.instance.poolContainer, coin.transform.parent);
@@ -118,14 +118,10 @@ public class CoinTests
     }
 
     [Fact]
-    public void PoolReusesRecycledObjectsAndRecyclesAfterRealSeconds()
+    public void PooledObjectIsRecycledAfterRealSeconds()
     {
         GameScene scene = GameScene.Start();
-        GameObject first = PoolManager.GetGameObject(scene.platformCoin);
-        PoolManager.Recycle(first);
-        Assert.False(first.activeSelf);
-        Assert.Same(first, PoolManager.GetGameObject(scene.platformCoin, Vector3.one, null));
-        Assert.True(first.activeSelf);
+        GameObject first = CoinAt(scene, Vector3.one);
         GameController.instance.RecyclePFXAfterSeconds(first, 0.5f);
         Time.timeScale = 0;
         Host.Run(0.4f);

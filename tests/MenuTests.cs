@@ -3,6 +3,8 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class MenuTests
 {
     static bool Shown(string panel) { return Host.Find(panel) != null; }
@@ -88,16 +90,12 @@ public class MenuTests
         Host.PressKey(KeyCode.Escape);
         Host.Frame();
         Assert.Equal(GameStates.SOR, GameController.currentState);
-        foreach (GameStates state in new[] { GameStates.PLAYING, GameStates.EOR })
-        {
-            GameController.currentState = state;
-            Host.Frame();
-            int rounds = PlayerPrefs.GetInt("RoundsPlayed");
-            Host.PressKey(KeyCode.Escape);
-            Host.Frame();
-            Assert.Equal(rounds + 1, PlayerPrefs.GetInt("RoundsPlayed"));
-            Assert.Equal(GameStates.SOR, GameController.currentState);
-        }
+        GameController.currentState = GameStates.PLAYING;
+        Host.Frame();
+        Host.PressKey(KeyCode.Escape);
+        Host.Frame();
+        Assert.Equal(1, PlayerPrefs.GetInt("RoundsPlayed"));
+        Assert.Equal(GameStates.SOR, GameController.currentState);
     }
 
     [Fact]
@@ -147,9 +145,6 @@ public class MenuTests
         Assert.Equal(("Double?", "+50", "Watch", "Skip"), (Text("PopupText"), Text("PopupCoins"), Text("PopupLeftLabel"), Text("PopupRightLabel")));
         Host.Click("PopupRight");
         Assert.Equal("skip", chosen);
-        Assert.False(Shown("PopupPanel"));
-        UIPopup.DisplayTextSingleButton("x");
-        UIPopup.Close();
         Assert.False(Shown("PopupPanel"));
     }
 

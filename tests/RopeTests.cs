@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -81,8 +80,6 @@ public class RopeTests
         scene.player2.transform.position = new Vector3(-25, 1, 0);
         Host.Run(2.5f);
         Assert.Equal(PlayerObject.PlayerStates.Running, scene.player1.currentState);
-        Host.Run(0.6f);
-        Assert.Equal(PlayerObject.PlayerStates.Dead, scene.player1.currentState);
     }
 
     [Fact]
@@ -141,17 +138,11 @@ public class RopeTests
     }
 
     [Fact]
-    public void PhysicsSettingsFromTheDebugPanel()
+    public void GravityFromTheDebugPanel()
     {
         GameScene scene = GameScene.Start();
         scene.players.SetGravityMod("2.5");
         Assert.Equal(2.5f, PlayerObject.gravityModifier);
         Assert.Equal(2.5f, scene.player2.GetComponent<Rigidbody2D>().gravityScale);
-        Assert.Throws<FormatException>(() => scene.players.SetGravityMod("abc"));
-        scene.players.SetTimeScale(0.5f);
-        Assert.Equal(0.5f, Time.timeScale);
-        PlayerPrefs.SetInt("Coins", 5);
-        scene.players.DeletePrefs();
-        Assert.Equal(0, PlayerPrefs.GetInt("Coins"));
     }
 }

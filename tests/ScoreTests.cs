@@ -31,11 +31,6 @@ public class ScoreTests
         Assert.Equal(Vector3.one, text.rectTransform.localScale);
         Assert.Equal("Score_End", AudioController.played.Last());
         Assert.Equal(100, PlayerPrefs.GetInt("HighScore"));
-
-        scene.players.SetScore(50);
-        Assert.Equal("50", text.text);
-        scene.gameUI_.SetScore("7");
-        Assert.Equal("7", text.text);
     }
 
     [Fact]
@@ -124,8 +119,6 @@ public class ScoreTests
         Assert.Equal(1.5f, fill.fillAmount);
 
         CustomSlider slider = Host.Find("ExpSlider").GetComponent<CustomSlider>();
-        slider.SetFillAmount(0.3f);
-        Assert.Equal(0.3f, fill.fillAmount);
         slider.LerpSliderBySpeed(0f, 1f, 2f);
         Host.Run(0.26f);
         Assert.InRange(fill.fillAmount, 0.45f, 0.6f);

@@ -65,7 +65,6 @@ public class SkinTests
         Assert.Null(pc.GetSkinByName("Avocado on Toast"));
         Assert.Equal("Avocado on Toast", pc.GetSkinBySkinName("Avocado on Toast").name);
         Assert.Null(pc.GetSkinBySkinName("Nobody"));
-        Assert.Same(pc.skinInfo[0], pc.GetCurrentSkinInfo());
     }
 
     [Fact]

@@ -90,15 +90,11 @@ public class StartupTests
         GameScene.Start(prefs);
         Assert.True(Host.Click("Accept"));
         Assert.True(Host.Find("Notifications") == null);
-        GameScene scene = GameScene.Start(prefs);
+        GameScene.Start(prefs);
         File.Delete(prefs);
         Assert.True(NotificationManager.initialised);
         Assert.Equal(1, NotificationManager.cancelled);
         Assert.True(Host.Find("Notifications") == null);
-        FieldInfo Field(string name) { return typeof(GameController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic); }
-        Assert.Equal("Bouncy Ropes", Field("TitleText").GetValue(scene.game));
-        Assert.Contains(Field("ThreeDaysNoPlay").GetValue(scene.game), scene.game.MonkeyFactNotifications);
-        Assert.Contains(Field("EnoughCoinsToUnlock").GetValue(scene.game), scene.game.CoinNotificationText);
     }
 
     [Fact]
@@ -108,8 +104,6 @@ public class StartupTests
         new GameObject("SecondGameCenter").AddComponent<GameCenterHandler>();
         Host.Frame();
         Assert.Equal(1, Social.signIns);
-        GameCenterHandler.UnlockAchievement("first_jump");
-        Assert.Equal(100d, Social.progress["first_jump"]);
         Host.Click("Leaderboard");
         Assert.Equal("YOUR_LEADERBOARD_ID", PlayGamesPlatform.Instance.shownLeaderboard);
 

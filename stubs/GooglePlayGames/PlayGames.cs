@@ -22,11 +22,10 @@ namespace GooglePlayGames
     {
         public static bool DebugLogEnabled;
         public static PlayGamesPlatform Instance { get; private set; }
-        public static bool activated;
         public string shownLeaderboard;
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Instance = new PlayGamesPlatform(); }
-        public static void Activate() { activated = true; }
+        public static void Activate() { }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Social.ReportProgress(achievementID, progress, callback); }
         public void ShowLeaderboardUI(string leaderboardID) { shownLeaderboard = leaderboardID; }
     }

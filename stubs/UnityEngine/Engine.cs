@@ -111,7 +111,6 @@ namespace UnityEngine
         public Material(string name) { this.name = name; }
         public Material(Material source) { name = source.name; color = source.color; colors = new Dictionary<string, Color>(source.colors); }
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; if (propertyName == "_Color") color = value; }
-        public Color GetColor(string propertyName) { return propertyName == "_Color" ? color : colors.TryGetValue(propertyName, out Color c) ? c : default(Color); }
     }
 
     public class Renderer : Component
@@ -156,7 +155,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
         public string state;
         public void Play(string stateName) { state = stateName; }
     }

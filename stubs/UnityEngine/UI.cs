@@ -46,10 +46,8 @@ namespace UnityEngine.UI
 
     public class Graphic : UIBehaviour
     {
-        public Color color = Color.white;
-        [NonSerialized] internal bool dirty;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public void SetAllDirty() { dirty = true; }
+        public void SetAllDirty() { }
     }
 
     public class MaskableGraphic : Graphic { }
