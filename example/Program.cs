@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: loads the game's scene and runs it, one typed command a line (click NAME,
-/// key KEYCODE, wait SECONDS, quit), printing the screen after each.
+/// key KEYCODE, tap, wait SECONDS, quit), printing the screen after each.
 /// </summary>
 public static class Program
 {
@@ -30,13 +30,18 @@ public static class Program
                 Host.PressKey(key);
                 Host.Frame();
             }
+            else if (words[0] == "tap")
+            {
+                Host.Tap();
+                Host.Frame();
+            }
             else if (words[0] == "wait" && float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
             {
                 Host.Run(seconds);
             }
             else
             {
-                Console.WriteLine("unknown command: " + line.Trim() + " (click NAME, key KEYCODE, wait SECONDS, quit)");
+                Console.WriteLine("unknown command: " + line.Trim() + " (click NAME, key KEYCODE, tap, wait SECONDS, quit)");
                 continue;
             }
             Console.WriteLine(scene.Screen());

@@ -397,7 +397,7 @@ public class GameController : MonoBehaviour
         PlayerController.instance.SaveScore();
 
         // The run score is saved above before it is zeroed here.
-        PlayerController.instance.score = 0;
+        PlayerController.instance.SetScore(0);
         UIHandler.instance.UpdateUI();
         GroundSpawner.instance.Reset();
         CameraScript.instance.Reset();
@@ -435,7 +435,7 @@ public class GameController : MonoBehaviour
     {
 
         //revert our score
-        PlayerController.instance.score = 0;
+        PlayerController.instance.SetScore(0);
         UIHandler.instance.UpdateUI();
         CameraScript.instance.Reset();
         SkyBoxTile.instance.Reset();

@@ -286,6 +286,13 @@ public class PlayerController : MonoBehaviour
     void Update()
     {
         if (GameController.PAUSE) return;
+        if (CanJump && (GameController.currentState == GameStates.SOR || GameController.currentState == GameStates.PLAYING)
+            && Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
+        {
+            CanJump = false;
+            GameController.currentState = GameStates.PLAYING;
+            Players[playerTurn].Jump();
+        }
         float distBetweenPlayers = Vector3.Distance(Players[0].transform.position, Players[1].transform.position);
         Color lineCol = new Color();
         if (distBetweenPlayers < ropeLen)

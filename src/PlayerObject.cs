@@ -15,6 +15,7 @@ public class PlayerObject : MonoBehaviour
     public bool hasJumped;
     public bool isGrounded = true;
     public PlayerStates currentState;
+    public Vector2 jumpForce;
 
     public static float gravityModifier = 1f;
     /// <summary>
@@ -54,6 +55,25 @@ public class PlayerObject : MonoBehaviour
         isGrounded = true;
         hasJumped = false;
         lastBlockLanded = 0;
+        PlayerController.CanJump = true;
+    }
+
+    public void Jump()
+    {
+        hasJumped = true;
+        isGrounded = false;
+        currentState = PlayerStates.Jumping;
+        m_rigidBody.AddForce(jumpForce, ForceMode2D.Impulse);
+        GameSkin skin = PlayerController.instance.GetCurrentSkinInfo();
+        AudioController.Play(IsFirstPlayer() ? skin.jump : skin.jump2);
+    }
+
+    void FixedUpdate()
+    {
+        if (currentState == PlayerStates.Jumping && m_rigidBody.velocity.y < 0)
+        {
+            currentState = PlayerStates.Falling;
+        }
     }
 
     public void Stop()
@@ -83,6 +103,13 @@ public class PlayerObject : MonoBehaviour
             isGrounded = true;
             currentState = PlayerStates.Running;
             scorer.AddScore(ref lastBlockLanded);
+            if (hasJumped)
+            {
+                hasJumped = false;
+                GameSkin skin = PlayerController.instance.GetCurrentSkinInfo();
+                AudioController.Play(IsFirstPlayer() ? skin.land : skin.land2);
+                PlayerController.instance.ResetCanJump();
+            }
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
@@ -116,25 +115,39 @@ public class RopeTests
     }
 
     [Fact]
-    public void PlayersResetAndTurnsPassCyclically()
+    public void TapJumpsThePlayerWhoseTurnItIsAndLandingPassesTheTurn()
     {
         GameScene scene = GameScene.Start();
-        scene.player1.transform.position = new Vector3(50, 50, 0);
-        scene.player1.GetComponent<Rigidbody2D>().velocity = Vector2.one;
-        scene.players.ResetPlayers();
-        Assert.Equal(new Vector3(-4, 1, 0), scene.player1.transform.position);
-        Assert.Equal(Vector2.zero, Velocity(scene.player1));
+        Host.Click("Play");
+        Host.Tap();
+        Host.Frame();
+        Assert.Equal((GameStates.PLAYING, true), (GameController.currentState, scene.gameUI.activeSelf));
+        Assert.Equal((PlayerObject.PlayerStates.Jumping, true, new Vector2(4, 10)), (scene.player1.currentState, scene.player1.hasJumped, Velocity(scene.player1)));
+        Assert.Equal("Monkeys_Jump", AudioController.played.Last());
+        Host.Tap();
+        Host.Frame();
+        Assert.False(scene.player2.hasJumped);
+        scene.player1.GetComponent<Rigidbody2D>().velocity = new Vector2(4, -1);
+        Host.Frame();
+        Assert.Equal(PlayerObject.PlayerStates.Falling, scene.player1.currentState);
+        ScoreTests.LandOn(scene.player1, 0);
+        Assert.Equal((false, "Monkeys_Land", Vector2.zero), (scene.player1.hasJumped, AudioController.played.Last(), Velocity(scene.player1)));
+        for (int turn = 0; turn < 2; turn++)
+        {
+            PlayerObject next = turn == 0 ? scene.player2 : scene.player1;
+            Host.Tap();
+            Host.Frame();
+            Assert.Equal(PlayerObject.PlayerStates.Jumping, next.currentState);
+            ScoreTests.LandOn(next, 0);
+        }
 
-        FieldInfo turn = typeof(PlayerController).GetField("playerTurn", BindingFlags.Instance | BindingFlags.NonPublic);
-        PlayerController.CanJump = false;
-        scene.player1.GetComponent<Rigidbody2D>().velocity = Vector2.one;
-        scene.player2.GetComponent<Rigidbody2D>().velocity = Vector2.one;
-        scene.players.ResetCanJump();
-        Assert.True(PlayerController.CanJump);
-        Assert.Equal((Vector2.zero, Vector2.zero), (Velocity(scene.player1), Velocity(scene.player2)));
-        Assert.Equal(1, turn.GetValue(scene.players));
-        scene.players.ResetCanJump();
-        Assert.Equal(0, turn.GetValue(scene.players));
+        scene.players.score = 100;
+        Host.Run(0.5f);
+        scene.player2.transform.position = new Vector3(50, 50, 0);
+        Host.Tap();
+        Host.Frame();
+        Host.Click("Reset");
+        Assert.Equal(("0", new Vector3(-1, 1, 0), Vector2.zero, true), (scene.gameUI_.scores[0].text, scene.player2.transform.position, Velocity(scene.player2), PlayerController.CanJump));
     }
 
     [Fact]

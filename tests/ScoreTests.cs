@@ -6,7 +6,7 @@ using Xunit;
 
 public class ScoreTests
 {
-    static void LandOn(PlayerObject player, int groundID)
+    internal static void LandOn(PlayerObject player, int groundID)
     {
         player.transform.position = new Vector3(0, 50, 0);
         Host.Frame();

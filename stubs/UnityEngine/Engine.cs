@@ -23,8 +23,12 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Host.keys.Contains(key); }
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index), "no touches"); }
+        public static int touchCount { get { return Host.touches; } }
+        public static Touch GetTouch(int index)
+        {
+            if (index >= Host.touches) throw new ArgumentOutOfRangeException(nameof(index), "no such touch");
+            return new Touch { phase = TouchPhase.Began };
+        }
     }
 
     public static class Debug
