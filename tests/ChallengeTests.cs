@@ -14,7 +14,7 @@ public class ChallengeTests
         GameScene scene = GameScene.Start();
         Host.Click("Play");
         Host.Click("Challenge");
-        scene.player1.transform.position = scene.mainCam.transform.position = new Vector3(50, 9, 0);
+        scene.player1.transform.position = new Vector3(50, 9, 0);
         scene.players.score = 300;
         Host.Run(0.8f);
         AudioController.Play("Amb_Lp");

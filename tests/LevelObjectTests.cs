@@ -8,10 +8,20 @@ public class LevelObjectTests
 {
     static GroundScorer[] Platforms() { return Object.FindObjectsOfType<GroundScorer>(); }
 
+    /// <summary>Puts the players where the engine's physics would carry them, so that the camera, which follows them, ends at x.</summary>
+    static void CameraTo(GameScene scene, float x)
+    {
+        scene.player1.transform.position = new Vector3(x - 4, 1, 0);
+        scene.player2.transform.position = new Vector3(x - 1, 1, 0);
+        Host.Frame();
+    }
+
     [Fact]
-    public void PlatformsAreLaidEndToEndByScoreAndCleanedUpFarBehindTheCamera()
+    public void PlatformsAreLaidEndToEndByScoreAndCleanedUpFarBehindTheCameraThatFollowsThePlayers()
     {
         GameScene scene = GameScene.Start();
+        Host.Click("Play");
+        Host.Tap();
         Host.Frame();
         Assert.Equal((new Vector2(20, 0.5f), 10f), (GroundSpawner.instance.getTopRightPos(), Platforms()[0].xSize));
         scene.players.score = 1500;
@@ -21,10 +31,13 @@ public class LevelObjectTests
         Host.Frame();
         Assert.Equal((3, new Vector2(20, 0.5f)), (Platforms().Length, GroundSpawner.instance.getTopRightPos()));
         GameObject first = Platforms()[0].transform.parent.gameObject;
-        scene.mainCam.transform.position = new Vector3(45, 5, -10);
+        CameraTo(scene, 45);
+        Assert.Equal(new Vector3(45, 5, -10), scene.mainCam.transform.position);
         Host.Frame();
         Assert.True(first == null);
         Assert.Equal((3, new Vector2(30, 0.5f)), (Platforms().Length, GroundSpawner.instance.getTopRightPos()));
+        Host.Click("Reset");
+        Assert.Equal(new Vector3(0, 5, -10), scene.mainCam.transform.position);
     }
 
     [Fact]
@@ -39,6 +52,7 @@ public class LevelObjectTests
         Host.Frame();
         GroundScorer[] all = Platforms();
         GroundScorer falling = all[3], idle = all[4], tipping = all[5];
+        GameObject tippingRoot = tipping.transform.parent.gameObject;
         Vector3 start = falling.transform.position, idleStart = idle.transform.position;
         scene.player1.transform.position = start + Vector3.up;
         scene.player2.transform.position = tipping.transform.position + Vector3.up;
@@ -53,7 +67,7 @@ public class LevelObjectTests
         Assert.Equal((Vector2)falling.transform.position, falling.GetComponent<Rigidbody2D>().position);
         Assert.Equal(idleStart, idle.transform.position);
         Assert.Equal((null, LayerMask.NameToLayer("Ground"), false), (tipping.transform.parent, tipping.gameObject.layer, tipping.GetComponent<Rigidbody2D>().isKinematic));
-        Assert.Equal(0, GroundSpawner.instance.transform.GetChild(5).gameObject.layer);
+        Assert.Equal(0, tippingRoot.layer);
     }
 
     [Fact]
@@ -116,16 +130,16 @@ public class LevelObjectTests
         GameScene scene = GameScene.Start();
         TrainParallax train = Host.Find("Train").GetComponent<TrainParallax>();
         List<Transform> buildings = train.sets[0].transforms;
-        scene.mainCam.transform.position = new Vector3(1011, 5, -10);
+        CameraTo(scene, 1011);
         Host.Frame();
         Assert.Equal((999.95f, 0.1f), (buildings[0].position.x, SkyBoxTile.parallaxSpeed));
         Assert.True(AudioController.played.Contains("SFX_Train_Starting") && AudioController.IsPlaying("SFX_Train_Running_Lp"));
-        scene.mainCam.transform.position = new Vector3(1029, 5, -10);
+        CameraTo(scene, 1029);
         Host.Run(0.1f);
-        Assert.Equal(new[] { 1007.2f, 999.2f, 1003.2f }, buildings.Select(b => (float)System.Math.Round(b.position.x, 2)));
+        Assert.Equal(new[] { 1007.15f, 999.15f, 1003.15f }, buildings.Select(b => (float)System.Math.Round(b.position.x, 2)));
         Assert.True(AudioController.played.Contains("SFX_Train_Stopping") && !AudioController.IsPlaying("SFX_Train_Running_Lp"));
         AudioController.played.Clear();
-        scene.mainCam.transform.position = new Vector3(1011, 5, -10);
+        CameraTo(scene, 1011);
         Host.Run(0.1f);
         Assert.DoesNotContain(AudioController.played, s => s.StartsWith("SFX_Train"));
         train.gameObject.SetActive(false);

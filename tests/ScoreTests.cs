@@ -38,25 +38,25 @@ public class ScoreTests
     {
         GameScene scene = GameScene.Start();
         Host.Frame();
-        for (int i = 0; i < 5; i++) GroundSpawner.instance.SpawnGround();
+        GroundSpawner.instance.SpawnGround();
         Host.Frame();
-        PlayerObject.lastBlockLanded = 4;
+        PlayerObject.lastBlockLanded = 1;
         AudioController.played.Clear();
-        LandOn(scene.player1, 7);
-        Assert.Equal(400, scene.players.score);
+        LandOn(scene.player1, 3);
+        Assert.Equal(250, scene.players.score);
         Assert.Contains("Complete", AudioController.played);
-        Assert.Equal(7, PlayerObject.lastBlockLanded);
-        LandOn(scene.player1, 7);
-        Assert.Equal(400, scene.players.score);
-        PlayerObject.lastBlockLanded = 4;
-        LandOn(scene.player2, 7);
-        Assert.Equal(400, scene.players.score);
-        Assert.Equal(7, PlayerObject.lastBlockLanded);
+        Assert.Equal(3, PlayerObject.lastBlockLanded);
+        LandOn(scene.player1, 3);
+        Assert.Equal(250, scene.players.score);
+        PlayerObject.lastBlockLanded = 1;
+        LandOn(scene.player2, 3);
+        Assert.Equal(250, scene.players.score);
+        Assert.Equal(3, PlayerObject.lastBlockLanded);
         LandOn(scene.player2, 0);
-        Assert.Equal(400, scene.players.score);
+        Assert.Equal(250, scene.players.score);
         Assert.Equal(0, PlayerObject.lastBlockLanded);
         LandOn(scene.player1, 1);
-        Assert.Equal(500, scene.players.score);
+        Assert.Equal(350, scene.players.score);
     }
 
     [Fact]
