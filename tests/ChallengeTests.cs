@@ -50,8 +50,8 @@ public class ChallengeTests
     {
         GameScene scene = GameScene.Start();
         Host.Click("Play");
-        ChallengeModeLevelSelect.Get(challengeTypes.BitsLand).SetActive(true);
-        Assert.True(Host.Click("BitsLevel1"));
+        Host.Click("Challenge");
+        Assert.True(Host.Click("ChallengeLevel2"));
         Assert.Equal((true, false), (AudioController.IsPlaying("SFX_Amb_Bits"), AudioController.IsPlaying("SFX_Amb_Beach")));
         Assert.True(Host.Click("Levels"));
         Assert.True(Host.Find("BitsLevels") != null && Host.Find("BeachLevels") == null);
