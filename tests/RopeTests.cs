@@ -132,9 +132,8 @@ public class RopeTests
         Assert.Equal(PlayerObject.PlayerStates.Falling, scene.player1.currentState);
         ScoreTests.LandOn(scene.player1, 0);
         Assert.Equal((false, "Monkeys_Land", Vector2.zero), (scene.player1.hasJumped, AudioController.played.Last(), Velocity(scene.player1)));
-        for (int turn = 0; turn < 2; turn++)
+        foreach (PlayerObject next in new[] { scene.player2, scene.player1 })
         {
-            PlayerObject next = turn == 0 ? scene.player2 : scene.player1;
             Host.Tap();
             Host.Frame();
             Assert.Equal(PlayerObject.PlayerStates.Jumping, next.currentState);
