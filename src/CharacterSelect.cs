@@ -375,7 +375,7 @@ public class CharacterSelect : MonoBehaviour
 
     void PurchaseFailed(string _name)
     {
-        UIPopup.DisplayTextSingleButton("Purchase Failed: " + gameObject.name, "Okay", UIPopup.Close);
+        UIPopup.DisplayTextSingleButton("Purchase Failed: " + _name, "Okay", UIPopup.Close);
     }
 
     public void Purchase(string _name, int i)
@@ -383,7 +383,7 @@ public class CharacterSelect : MonoBehaviour
         IAPManager.BuyProduct(IAPManager.GetProductIDFromCharacterName(_name), (productID) => 
         {
             PurchaseSuccess(productID, i);
-        }, PurchaseFailed);
+        }, (productID) => PurchaseFailed(_name));
     }
 
     public void UpdateMaterialsForPurchase(int index)

@@ -69,7 +69,7 @@ public class CustomRopeSegmentSpawn : MonoBehaviour {
             // neighbours.
             ropeSegmentArr[i - 1].connectedTo[1] = target;
             target.lineRendMaterial = LineRendererMaterial;
-            obj.transform.position = players[0].transform.position + Vector3.up * 1.5f + Vector3.right * (ropeLength / ropeSegments) * i * 0.95f;
+            obj.transform.position = players[0].transform.position + Vector3.up * 1.5f + Vector3.right * (ropeLength / ropeSegments) * (i + 1) * 0.95f;
 
             ropeSegmentArr[i] = target;
         }

@@ -7,8 +7,6 @@ public class CustomSlider : MonoBehaviour
     [SerializeField]
     Image fill;
 
-    private float lerpTimer;
-
     public void SetFillAmount(float val)
     {
         fill.fillAmount = val;
@@ -29,7 +27,7 @@ public class CustomSlider : MonoBehaviour
 
     private IEnumerator LerpFillInTime(float startVal, float endVal, float time)
     {
-        lerpTimer = 0.0f;
+        float lerpTimer = 0.0f;
         // The last step lands exactly on endVal.
         while (lerpTimer < time)
         {
@@ -45,7 +43,7 @@ public class CustomSlider : MonoBehaviour
     {
         // The fill itself is the counter, so this works only when startVal < endVal; otherwise
         // nothing runs.
-        lerpTimer = startVal;
+        float lerpTimer = startVal;
         while (lerpTimer < endVal)
         {
             lerpTimer += Time.deltaTime * speed;

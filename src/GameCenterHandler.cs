@@ -56,10 +56,10 @@ public class GameCenterHandler : MonoBehaviour
     {
         if (!Social.localUser.authenticated)
         {
-            Social.localUser.Authenticate(ProcessAuthentication);
+            // Sign-in answers later, so the leaderboard opens from its callback once signed in.
+            Social.localUser.Authenticate((bool success) => { if (success) ShowLeaderBoard(); });
         }
-        // Checked again after the sign-in attempt; if still not signed in, this tap opens nothing.
-        if (Social.localUser.authenticated)
+        else
         {
             PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
         }

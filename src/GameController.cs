@@ -291,7 +291,7 @@ public class GameController : MonoBehaviour
     void LateUpdate()
     {
 		//Debug code for testing coin levels
-		if (Input.GetKeyDown(KeyCode.Alpha9))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Alpha9))
 		{
 			CoinParam += 100;
 		}
@@ -419,6 +419,10 @@ public class GameController : MonoBehaviour
         if (AudioController.IsPlaying("SFX_Amb_Sewer"))
         {
             AudioController.Stop("SFX_Amb_Sewer");
+        }
+        if (AudioController.IsPlaying("SFX_Amb_Bits"))
+        {
+            AudioController.Stop("SFX_Amb_Bits");
         }
         AudioOnStart.instance.PlayInitialAudio();
         defaultAudioSnapshot.TransitionTo(0.3f);

@@ -136,7 +136,7 @@ public class GroundScorer : MonoBehaviour {
 
 					if (eventTimer > 1f)
 					{
-						if (transform.rotation.eulerAngles.z < -45f || transform.rotation.eulerAngles.z < 315f)
+						if (transform.rotation.eulerAngles.z > 45f && transform.rotation.eulerAngles.z < 315f)
 						{
 							m_rigidBody.isKinematic = false;
 						}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -693,6 +694,9 @@ public class PlayerController : MonoBehaviour
             // 0.75. The end value passes 1 when a level is crossed.
             float startSliderVal = (float)(currentExperiance - newLevel.expRequiredForLevel) / (float)(oldLevel.expRequiredForLevel - newLevel.expRequiredForLevel);
             float endSliderVal = (float)(currentExp - newLevel.expRequiredForLevel) / (float)(oldLevel.expRequiredForLevel - newLevel.expRequiredForLevel);
+            // The highest level has no next threshold, so its bar shows full.
+            if (oldLevel == newLevel)
+                startSliderVal = endSliderVal = 1f;
 
             EndOfRound.instance.UpdateEXPSlider(startSliderVal, endSliderVal, 0.25f);
         }
@@ -734,7 +738,7 @@ public class PlayerController : MonoBehaviour
 
     /// <summary>
     /// Each empty tier falls back to a neighbouring tier. At least one unlockable character must
-    /// remain, because with every list empty RARE and EPIC keep calling each other.
+    /// remain, because with every list empty the tiers keep calling each other.
     /// </summary>
     public void Unlock(RarityLevel level, bool eor)
     {
@@ -784,7 +788,10 @@ public class PlayerController : MonoBehaviour
             // so the reroll loop below always has another epic to land on.
             if (instance.epics.Count == 0 || (!UIHandler.CanUnlockFppChar && instance.epics.Count == 1)) 
             {
-                Unlock(RarityLevel.RARE, eor);
+                if (instance.rares.Count != 0 || instance.uncommons.Count != 0)
+                    Unlock(RarityLevel.RARE, eor);
+                else
+                    Unlock(RarityLevel.COMMON, eor);
                 return;
             }
 
@@ -856,8 +863,8 @@ public class PlayerLevelController : MonoBehaviour
             string[] tempRowString = rows[row].Split(',');
             int rowId = int.Parse(tempRowString[0]);
             lvl.expRequiredForLevel = int.Parse(tempRowString[1]);
-            lvl.ropeLen = float.Parse(tempRowString[2]);
-            lvl.maxPullSpeed = float.Parse(tempRowString[3]);
+            lvl.ropeLen = float.Parse(tempRowString[2], CultureInfo.InvariantCulture);
+            lvl.maxPullSpeed = float.Parse(tempRowString[3], CultureInfo.InvariantCulture);
             // A repeated level id overwrites the earlier row.
             allLevels[rowId] = lvl;
         }

@@ -151,7 +151,7 @@ public class TrainParallax : MonoBehaviour
         {
             for (int i = 0; i < transforms.Count; i++)
             {
-                transforms[i].position += Vector3.left * t * parallaxSpeed;
+                transforms[i].position += Vector3.left * t * parallaxSpeed * Time.deltaTime;
 
                 // An element wraps once it passes the left edge by half a spacing. With center 0,
                 // range 20 and spacing 4, it wraps below -12 and jumps right by 24.

@@ -111,7 +111,7 @@ public class CharacterSelectTests
         Next(2);
         Host.Click("Cost");
         Assert.Equal("lizards", AppStore.requests.Single());
-        Assert.Equal("Purchase Failed: CharacterSelect", Shown("PopupText"));
+        Assert.Equal("Purchase Failed: Lizards", Shown("PopupText"));
         Host.Click("PopupOkay");
         Assert.True(Host.Find("PopupPanel") == null);
         Assert.DoesNotContain("Lizards", SkinManager.unlockedCharacters);

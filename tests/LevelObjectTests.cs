@@ -56,13 +56,16 @@ public class LevelObjectTests
         Vector3 start = falling.transform.position, idleStart = idle.transform.position;
         scene.player1.transform.position = start + Vector3.up;
         scene.player2.transform.position = tipping.transform.position + Vector3.up;
+        tipping.tippingTime = 1.2f;
         Host.Run(0.5f);
         Assert.InRange(falling.transform.position.x - start.x, -0.201f, 0.201f);
         Assert.NotEqual(start.x, falling.transform.position.x);
         Assert.Equal(start.y, falling.transform.position.y);
         float wobble = tipping.transform.rotation.eulerAngles.z;
         Assert.True(wobble <= 1.001f || wobble >= 358.999f);
-        Host.Run(1f);
+        Host.Run(0.6f);
+        Assert.True(tipping.GetComponent<Rigidbody2D>().isKinematic);
+        Host.Run(0.4f);
         Assert.InRange(start.y - falling.transform.position.y, 0.4f, 0.6f);
         Assert.Equal((Vector2)falling.transform.position, falling.GetComponent<Rigidbody2D>().position);
         Assert.Equal(idleStart, idle.transform.position);
@@ -149,6 +152,9 @@ public class LevelObjectTests
         buildings.Reverse();
         train.SendMessage("OnDrawGizmos");
         Assert.Equal(new[] { 1000f, 1004f, 1008f }, buildings.Select(b => b.position.x));
+        Host.frameTime = 0.01f;
+        Host.Frame();
+        Assert.Equal(999.975f, buildings[0].position.x, 3);
     }
 
     [Fact]

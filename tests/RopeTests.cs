@@ -106,7 +106,7 @@ public class RopeTests
         Assert.Same(links[0], links[1].connectedTo[0]);
         Assert.Same(p2, links[3].connectedTo[1]);
         Assert.Same(links[3], p2.connectedTo[0]);
-        Assert.Equal(p1.transform.position + new Vector3(2 * 3 * 0.95f, 1.5f, 0), links[3].transform.position);
+        Assert.Equal(p1.transform.position + new Vector3(2 * 4 * 0.95f, 1.5f, 0), links[3].transform.position);
 
         links[1].transform.position += new Vector3(0, 10, 0);
         float stretch = Vector3.Distance(links[1].transform.position, links[0].transform.position);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -86,10 +87,12 @@ public class ScoreTests
     public void LevelTableReadsRowsAndFallsBackToTheLevelBelow()
     {
         Host.Restart();
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Host.Load(() => typeof(PlayerLevelController).GetField("levelData", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(new GameObject("Levels").AddComponent<PlayerLevelController>(), new TextAsset("level,exp,rope,pull\r\n0,0,20,40\r\n\r\n2,500,30,60\r\n")));
+            .SetValue(new GameObject("Levels").AddComponent<PlayerLevelController>(), new TextAsset("level,exp,rope,pull\r\n0,0,20.5,40\r\n\r\n2,500,30,60\r\n")));
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal(new[] { 0, 2 }, PlayerLevelController.allLevels.Keys);
-        Assert.Equal(20f, PlayerLevelController.GetLevelData(1).ropeLen);
+        Assert.Equal(20.5f, PlayerLevelController.GetLevelData(1).ropeLen);
         Assert.Equal(60f, PlayerLevelController.GetLevelData(2).maxPullSpeed);
         Assert.Equal(0, PlayerLevelController.GetCurrentLevelFromExp(499));
         Assert.Equal(2, PlayerLevelController.GetCurrentLevelFromExp(500));
@@ -123,6 +126,11 @@ public class ScoreTests
         Host.Run(0.26f);
         Assert.InRange(fill.fillAmount, 0.45f, 0.6f);
         Host.Run(0.5f);
+        Assert.Equal(1f, fill.fillAmount);
+        scene.players.SetScore(20000);
+        scene.players.UpdateEXP();
+        scene.players.UpdateEXP();
+        Host.Run(0.3f);
         Assert.Equal(1f, fill.fillAmount);
     }
 }

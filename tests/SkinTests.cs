@@ -115,6 +115,7 @@ public class SkinTests
         Assert.Equal("Pandas", Drawn(RarityLevel.UNCOMMON, none, none, new[] { 3 }, none));
         Assert.Equal("Lizards", Drawn(RarityLevel.RARE, none, new[] { 2 }, none, new[] { 7 }));
         Assert.Equal("Dragons", Drawn(RarityLevel.RARE, none, none, none, new[] { 7, 7 }));
+        Assert.Equal("Frogs", Drawn(RarityLevel.RARE, new[] { 1 }, none, none, none));
         Assert.Equal("Pandas", Drawn(RarityLevel.EPIC, none, none, new[] { 3 }, none));
         // The FPP window never ran: a last epic counts as none, and Croczilla is never drawn.
         Assert.Equal("Pandas", Drawn(RarityLevel.EPIC, none, none, new[] { 3 }, new[] { 7 }));
