@@ -9,7 +9,6 @@ public class ChildMaterialModifier : MonoBehaviour
     public static void ChangeChildMaterialColour(Transform parentObject, Color col)
     {
         Renderer[] rendererArr = parentObject.GetComponentsInChildren<Renderer>();
-        int rCount = rendererArr.Length;
         for (int i = 0; i < rendererArr.Length; ++i)
         {
             Material material = rendererArr[i].material;

@@ -32,10 +32,9 @@ public class GameUIController : MonoBehaviour
     /// </summary>
     public void SetWarningPos(float _yPos)
     {
-        RectTransform rt = warning;
         // Equal min and max pin the warning to the right edge at a normalised height of _yPos, 0
         // at the bottom and 1 at the top.
-        rt.anchorMax = rt.anchorMin = new Vector2(1f, _yPos);
+        warning.anchorMax = warning.anchorMin = new Vector2(1f, _yPos);
     }
     /// <summary>
     /// Toggles Warning UI sign from incoming hazzard trigger

@@ -43,7 +43,6 @@ public class GroundScorer : MonoBehaviour {
         m_rigidBody = GetComponent<Rigidbody2D>();
         col = GetComponentInChildren<Collider2D>();
         xSize = col.bounds.size.x;
-        int highScore = PlayerPrefs.GetInt("HighScore");
 
         // Bottom centre of the collider.
         rotationPoint = col.bounds.center - new Vector3(0, col.bounds.extents.y, 0);

@@ -49,7 +49,7 @@ public class PlayerController : MonoBehaviour
             // The old m_score must be captured before it is overwritten. The tick-up lasts 0.002 s
             // per point, so going from 100 to 600 animates over 1 second; a zero or negative
             // change skips the tick loop.
-            StartCoroutine(UpdateScoreText(m_score, value, (float)(value - m_score) * 0.002f));
+            StartCoroutine(UpdateScoreText(m_score, value, (value - m_score) * 0.002f));
             m_score = value;
             // The high score is written to PlayerPrefs on every change that beats it.
             // highScoreBeaten stays set until SaveScore clears it.
@@ -174,11 +174,6 @@ public class PlayerController : MonoBehaviour
                 arr.Add(skinInfo[i]);
         }
         skinInfo = arr.ToArray();
-
-        for (int i = 0; i < instance.skinInfo.Length; i++)
-        {
-            string productID = IAPManager.GetProductIDFromCharacterName(instance.skinInfo[i].name);
-        }
     }
 
     private bool connected = true;
@@ -298,14 +293,13 @@ public class PlayerController : MonoBehaviour
         Color lineCol = new Color();
         if (distBetweenPlayers < ropeLen)
         {
-            Color normRopeCol = Color.grey;
-            lineCol = normRopeCol;
+            lineCol = Color.grey;
         }
         else
         {
             // Fades from green to red across ropeTolerance. With ropeLen 20 and tolerance 10, a
             // distance of 25 gives the halfway colour, and Lerp clamps anything beyond 30.
-            lineCol = Color.Lerp(new Color(0, 1, 0), new Color(1, 0, 0), (Vector3.Distance(Players[0].transform.position, Players[1].transform.position) - ropeLen) / ropeTolerance);
+            lineCol = Color.Lerp(new Color(0, 1, 0), new Color(1, 0, 0), (distBetweenPlayers - ropeLen) / ropeTolerance);
         }
 
         if (Debug.isDebugBuild)
@@ -742,7 +736,6 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void Unlock(RarityLevel level, bool eor)
     {
-        string characterName = string.Empty;
         if (level == RarityLevel.COMMON)
         {
             if (instance.commons.Count == 0)
@@ -809,7 +802,6 @@ public class PlayerController : MonoBehaviour
 
         // Display character to player
         RewardMeshSpawner.instance.SetObjectsToSpawn(skinInfo[characterID].player1Model, skinInfo[characterID].player2Model, skinInfo[characterID].name);
-        characterName = instance.skinInfo[characterID].name;
         RewardMeshSpawner.instance.transform.parent.gameObject.SetActive(true);
 
         // Equip now sets skin, plays death and finishes reveal
