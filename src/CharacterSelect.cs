@@ -246,19 +246,19 @@ public class CharacterSelect : MonoBehaviour
                         return;
                     } else
                     {
-                        string cost = IAPManager.GetCostText(IAPManager.GetProductIDFromCharacterName(PlayerController.instance.skinInfo[i].name));
+                        string price = IAPManager.GetCostText(IAPManager.GetProductIDFromCharacterName(PlayerController.instance.skinInfo[i].name));
                         // An empty price or "$0.00" means no store price is available, so the pair
                         // is shown as locked and the button is disabled.
-                        if (string.IsNullOrEmpty(cost) || cost.Equals("$0.00"))
+                        if (string.IsNullOrEmpty(price) || price.Equals("$0.00"))
                         {
-                            cost = "Locked";
-                            this.cost.GetComponentInParent<Button>().interactable = false;
+                            price = "Locked";
+                            cost.GetComponentInParent<Button>().interactable = false;
                         }
                         else
                         {
                             costButton.interactable = true;
                         }
-                        this.cost.text = cost;
+                        cost.text = price;
 
                         costButton.onClick.RemoveAllListeners();
                         string unlockName = skinInfo[i].name;

@@ -669,12 +669,12 @@ public class PlayerController : MonoBehaviour
 
     public void UpdateEXP(bool updateSlider = true)
     {
-        // newLevel holds the current level's data and oldLevel the next level's, both taken from
-        // the experience before this run is added.
-        LevelData newLevel = PlayerLevelController.GetLevelData(PlayerLevelController.GetCurrentLevelFromExp(currentExp));
-        LevelData oldLevel = PlayerLevelController.GetLevelData(PlayerLevelController.GetCurrentLevelFromExp(currentExp) + 1);
+        // The current level's data and the next level's, both taken from the experience before
+        // this run is added.
+        LevelData currentLevel = PlayerLevelController.GetLevelData(PlayerLevelController.GetCurrentLevelFromExp(currentExp));
+        LevelData nextLevel = PlayerLevelController.GetLevelData(PlayerLevelController.GetCurrentLevelFromExp(currentExp) + 1);
 
-        int currentExperiance = currentExp;
+        int previousExp = currentExp;
         // Integer division: a score of 1234 adds 123.
         currentExp += score / 10;
 
@@ -686,10 +686,10 @@ public class PlayerController : MonoBehaviour
             // This is the fraction of the way from the current level threshold to the next. With
             // thresholds 100 and 300, going from 150 to 250 exp moves the slider from 0.25 to
             // 0.75. The end value passes 1 when a level is crossed.
-            float startSliderVal = (float)(currentExperiance - newLevel.expRequiredForLevel) / (float)(oldLevel.expRequiredForLevel - newLevel.expRequiredForLevel);
-            float endSliderVal = (float)(currentExp - newLevel.expRequiredForLevel) / (float)(oldLevel.expRequiredForLevel - newLevel.expRequiredForLevel);
+            float startSliderVal = (float)(previousExp - currentLevel.expRequiredForLevel) / (nextLevel.expRequiredForLevel - currentLevel.expRequiredForLevel);
+            float endSliderVal = (float)(currentExp - currentLevel.expRequiredForLevel) / (nextLevel.expRequiredForLevel - currentLevel.expRequiredForLevel);
             // The highest level has no next threshold, so its bar shows full.
-            if (oldLevel == newLevel)
+            if (nextLevel == currentLevel)
                 startSliderVal = endSliderVal = 1f;
 
             EndOfRound.instance.UpdateEXPSlider(startSliderVal, endSliderVal, 0.25f);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using LinqTention;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing.Security;

@@ -81,5 +81,4 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.SceneManagement { }
 namespace UnityEngine.Purchasing.Security { }
-namespace LinqTention { }
 namespace Facebook.Unity { }
